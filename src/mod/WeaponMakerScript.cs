@@ -123,10 +123,10 @@ namespace ChainsawLegs
             }
             if (candoshit is true && SceneHelper.CurrentScene != "Main Menu")
             {
-                NewMovement tb = MonoSingleton<NewMovement>.instance;
+                NewMovement player = MonoSingleton<NewMovement>.instance;
                 if (legs == null)
                 {
-                    legs = Instantiate(FetchFromBundle<GameObject>("legs.prefab", true), tb.transform.position, tb.transform.rotation, tb.transform);
+                    legs = Instantiate(FetchFromBundle<GameObject>("legs.prefab", true), player.transform.position, player.transform.rotation, player.transform);
                     legsaud = legs.transform.Find("v1_combined").GetComponentInChildren<AudioSource>();
                     legshz = legs.GetComponentInChildren<ContinuousBeam>();
                     legshz.gameObject.AddComponent<LegsBeamIdentifier>();
@@ -134,8 +134,8 @@ namespace ChainsawLegs
                 }
                 else
                 {
-                    legs.SetActive(tb.sliding);
-                    legs.transform.LookAt(legs.transform.position + new Vector3(tb.rb.velocity.x, 0, tb.rb.velocity.z));
+                    legs.SetActive(player.sliding);
+                    legs.transform.LookAt(legs.transform.position + new Vector3(player.rb.velocity.x, 0, player.rb.velocity.z));
                     if (legs.activeSelf)
                     {
                         legsaud.pitch = Mathf.MoveTowards(legsaud.pitch, 1f, Time.deltaTime * ((1f + legsaud.pitch) * 1f));
@@ -173,33 +173,33 @@ namespace ChainsawLegs
                     {
                         __instance.impactEffect.transform.position = __instance.transform.position + __instance.transform.forward * Mathf.Clamp(Vector3.Distance(__instance.transform.position, targetpoint), 0f, 3.18f);
                     }
-                    RaycastHit[] array = Physics.SphereCastAll(__instance.transform.position + __instance.transform.forward * __instance.beamWidth, __instance.beamWidth, __instance.transform.forward, Mathf.Clamp(Vector3.Distance(__instance.transform.position, targetpoint), 0f, 3.18f) - __instance.beamWidth, __instance.hitMask);
-                    if (array != null && array.Length != 0)
+                    RaycastHit[] hits = Physics.SphereCastAll(__instance.transform.position + __instance.transform.forward * __instance.beamWidth, __instance.beamWidth, __instance.transform.forward, Mathf.Clamp(Vector3.Distance(__instance.transform.position, targetpoint), 0f, 3.18f) - __instance.beamWidth, __instance.hitMask);
+                    if (hits != null && hits.Length != 0)
                     {
-                        for (int i = 0; i < array.Length; i++)
+                        for (int i = 0; i < hits.Length; i++)
                         {
-                            if (__instance.canHitPlayer && __instance.playerCooldown <= 0f && array[i].collider.gameObject.CompareTag("Player"))
+                            if (__instance.canHitPlayer && __instance.playerCooldown <= 0f && hits[i].collider.gameObject.CompareTag("Player"))
                             {
                                 __instance.playerCooldown = 0.1f;
-                                if (!Physics.Raycast(__instance.transform.position, array[i].point - __instance.transform.position, array[i].distance, __instance.environmentMask))
+                                if (!Physics.Raycast(__instance.transform.position, hits[i].point - __instance.transform.position, hits[i].distance, __instance.environmentMask))
                                 {
                                     MonoSingleton<NewMovement>.Instance.GetHurt(Mathf.RoundToInt(__instance.damage), true, 1f, false, false, 1f, true);
                                 }
                             }
-                            else if ((array[i].transform.gameObject.layer == 10 || array[i].transform.gameObject.layer == 11) && __instance.canHitEnemy)
+                            else if ((hits[i].transform.gameObject.layer == 10 || hits[i].transform.gameObject.layer == 11) && __instance.canHitEnemy)
                             {
-                                EnemyIdentifierIdentifier eraw = array[i].transform.GetComponent<EnemyIdentifierIdentifier>();
+                                EnemyIdentifierIdentifier eraw = hits[i].transform.GetComponent<EnemyIdentifierIdentifier>();
                                 if (eraw && eraw.eid && (!__instance.enemy || (eraw.eid.enemyType != __instance.safeEnemyType && (eraw.eid.enemyType == EnemyType.MaliciousFace || !EnemyIdentifier.CheckHurtException(__instance.safeEnemyType, eraw.eid.enemyType, __instance.target)))))
                                 {
                                     EnemyIdentifier eid = eraw.eid;
-                                    bool flag = false;
+                                    bool hitBefore = false;
                                     if (__instance.hitEnemies.Contains(eid))
                                     {
-                                        flag = true;
+                                        hitBefore = true;
                                     }
-                                    if (!flag || __instance.enemyCooldowns[__instance.hitEnemies.IndexOf(eid)] <= 0f)
+                                    if (!hitBefore || __instance.enemyCooldowns[__instance.hitEnemies.IndexOf(eid)] <= 0f)
                                     {
-                                        if (!flag)
+                                        if (!hitBefore)
                                         {
                                             __instance.hitEnemies.Add(eid);
                                             __instance.enemyCooldowns.Add(0.05f);
@@ -214,26 +214,26 @@ namespace ChainsawLegs
                                             UnityEngine.GameObject.Instantiate(WeaponMakerScript.FetchFromBundle<GameObject>("EnemyDeathParticle.prefab", true), eid.overrideCenter ? eid.overrideCenter.position : eid.transform.position, Quaternion.identity);
                                         }
                                         eid.hitter = eid.enemyType == EnemyType.MaliciousFace ? "punch" : "exampledevsaw";
-                                        eid.DeliverDamage(array[i].transform.gameObject, (targetpoint - __instance.transform.position).normalized * 1000f, array[i].point, __instance.damage / 10f, true, 0f, null, false, false);
+                                        eid.DeliverDamage(hits[i].transform.gameObject, (targetpoint - __instance.transform.position).normalized * 1000f, hits[i].point, __instance.damage / 10f, true, 0f, null, false, false);
                                     }
                                 }
                             }
                             Breakable breakable = null;
-                            if (array[i].transform.TryGetComponent<Breakable>(out breakable))
+                            if (hits[i].transform.TryGetComponent<Breakable>(out breakable))
                             {
                                 if (breakable && breakable.weak) breakable.Break();
                             }
 
                             Glass glass = null;
-                            if (array[i].transform.TryGetComponent<Glass>(out glass))
+                            if (hits[i].transform.TryGetComponent<Glass>(out glass))
                             {
                                 if (glass) glass.Shatter();
                             }
 
                             Bleeder bleeder;
-                            if (array[i].transform.gameObject.TryGetComponent<Bleeder>(out bleeder))
+                            if (hits[i].transform.gameObject.TryGetComponent<Bleeder>(out bleeder))
                             {
-                                bleeder.GetHit(array[i].point, GoreType.Body, false);
+                                bleeder.GetHit(hits[i].point, GoreType.Body, false);
                             }
                         }
                     }
