@@ -28,22 +28,22 @@ namespace ChainsawLegs
         {
             MonoSingleton<HudMessageReceiver>.Instance.SendHudMessage(msg, "", "", delay, silent);
         }
-        public static Type Fetch<Type>(string name)
+        public static T Fetch<T>(string name)
         {
-            return Addressables.LoadAssetAsync<Type>(name).WaitForCompletion();
+            return Addressables.LoadAssetAsync<T>(name).WaitForCompletion();
         }
         public static GameObject legs;
         public static AudioSource legsaud;
         public static ContinuousBeam legshz;
-        public static Type FetchFromBundle<Type>(string name, bool autofill=false) where Type : UnityEngine.Object
+        public static T FetchFromBundle<T>(string name, bool autofill=false) where T : UnityEngine.Object
         {
             if (!autofill)
             {
-                return tcbundle.LoadAsset<Type>(name);
+                return tcbundle.LoadAsset<T>(name);
             }
             else
             {
-                return tcbundle.LoadAsset<Type>("assets/formods/chainsawlegs/" + name);
+                return tcbundle.LoadAsset<T>("assets/formods/chainsawlegs/" + name);
             }
         }
         public static AssetBundle tcbundle;
