@@ -49,8 +49,7 @@ namespace ChainsawLegs
         public static AssetBundle tcbundle;
         public Vector3 Shake(Vector3 originpos, Vector3 pos, float shakeamt)
         {
-            Vector3 shakenpos = Vector3.zero;
-            shakenpos = pos + new Vector3(UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt));
+            Vector3 shakenpos = pos + new Vector3(UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt));
             shakenpos = new Vector3(
         Mathf.Clamp(shakenpos.x, originpos.x - 0.01f, originpos.x + 0.01f),
         Mathf.Clamp(shakenpos.y, originpos.y - 0.01f, originpos.y + 0.01f),
@@ -157,7 +156,7 @@ namespace ChainsawLegs
             {
                 if(__instance.GetComponent<LegsBeamIdentifier>())
                 {
-                    Vector3 targetpoint = Vector3.zero;
+                    Vector3 targetpoint;
                     RaycastHit hitinfo;
                     if (Physics.Raycast(__instance.transform.position, __instance.transform.forward, out hitinfo, float.PositiveInfinity, __instance.environmentMask))
                     {
@@ -169,7 +168,7 @@ namespace ChainsawLegs
                     }
                     __instance.lr.SetPosition(0, __instance.transform.position);
                     __instance.lr.SetPosition(1, targetpoint);
-                    if ((bool)__instance.impactEffect)
+                    if (__instance.impactEffect)
                     {
                         __instance.impactEffect.transform.position = __instance.transform.position + __instance.transform.forward * Mathf.Clamp(Vector3.Distance(__instance.transform.position, targetpoint), 0f, 3.18f);
                     }
@@ -192,11 +191,7 @@ namespace ChainsawLegs
                                 if (eraw && eraw.eid && (!__instance.enemy || (eraw.eid.enemyType != __instance.safeEnemyType && (eraw.eid.enemyType == EnemyType.MaliciousFace || !EnemyIdentifier.CheckHurtException(__instance.safeEnemyType, eraw.eid.enemyType, __instance.target)))))
                                 {
                                     EnemyIdentifier eid = eraw.eid;
-                                    bool hitBefore = false;
-                                    if (__instance.hitEnemies.Contains(eid))
-                                    {
-                                        hitBefore = true;
-                                    }
+                                    bool hitBefore = __instance.hitEnemies.Contains(eid);
                                     if (!hitBefore || __instance.enemyCooldowns[__instance.hitEnemies.IndexOf(eid)] <= 0f)
                                     {
                                         if (!hitBefore)
@@ -218,20 +213,17 @@ namespace ChainsawLegs
                                     }
                                 }
                             }
-                            Breakable breakable = null;
-                            if (hits[i].transform.TryGetComponent<Breakable>(out breakable))
+                            if (hits[i].transform.TryGetComponent(out Breakable breakable))
                             {
                                 if (breakable && breakable.weak) breakable.Break();
                             }
 
-                            Glass glass = null;
-                            if (hits[i].transform.TryGetComponent<Glass>(out glass))
+                            if (hits[i].transform.TryGetComponent(out Glass glass))
                             {
                                 if (glass) glass.Shatter();
                             }
 
-                            Bleeder bleeder;
-                            if (hits[i].transform.gameObject.TryGetComponent<Bleeder>(out bleeder))
+                            if (hits[i].transform.gameObject.TryGetComponent(out Bleeder bleeder))
                             {
                                 bleeder.GetHit(hits[i].point, GoreType.Body, false);
                             }
