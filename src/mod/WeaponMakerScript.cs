@@ -90,12 +90,12 @@ namespace ChainsawLegs
             {
                 string bundleadress = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 tcbundle = AssetBundle.LoadFromFile(Path.Combine(bundleadress, "chainsawlegs"));
-                Log("Got bundle " + tcbundle, 1); //finding
+                Log("Got bundle " + tcbundle, 1);
                 if (tcbundle != null)
                 {
                     for (int i = 0; i < tcbundle.GetAllAssetNames().Length; i++)
                     {
-                        Log(tcbundle.GetAllAssetNames()[i], 1); //finding
+                        Log(tcbundle.GetAllAssetNames()[i], 1);
                     }
                 }
             }
